@@ -174,6 +174,11 @@ namespace UseWordTemplate
         // Debug Log
         void DebugLog2(string message)
         {
+            string logFolder = Path.Combine(Application.StartupPath, "Log");
+            if (VerifyFileExists("DebugLog.txt", logFolder))
+            {
+                File.AppendAllText(Path.Combine(logFolder, "DebugLog.txt"), DateTime.Now + " " + message + Environment.NewLine);
+            }
         }
 
         // Check If Folder/File Exists Or Not
