@@ -125,7 +125,7 @@ namespace UseWordTemplate
         private void CreateOutput()
         {
             // Every failure, including a missing template or RTF, is caught here, so nothing
-            // propagates to Load.
+            // propagates to Load; it is logged and the exit code tells the caller.
             try
             {
                 DebugLog2("TemplateFile:" + TemplateFile);
@@ -168,6 +168,7 @@ namespace UseWordTemplate
             catch (Exception ex)
             {
                 DebugLog2("ERROR:" + ex.Message);
+                Environment.ExitCode = 1;
             }
         }
 

@@ -19,13 +19,13 @@ namespace UseWordTemplate.Tests
             File.WriteAllText(Path.Combine(folder, "b.rtf"), @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Body text .Body\par}");
         }
 
-        void Run(string args)
+        void Run(string args, int exitCode = 0)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UseWordTemplate.exe");
             using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + args) { WorkingDirectory = folder, UseShellExecute = false }))
             {
                 program.WaitForExit();
-                Assert.Equal(0, program.ExitCode);
+                Assert.Equal(exitCode, program.ExitCode);
             }
         }
 
@@ -63,14 +63,14 @@ namespace UseWordTemplate.Tests
             Assert.True(File.Exists(Path.Combine(folder, "out.rtf")));
         }
 
-        // The last line of the debug log tells why nothing was written.
+        // The last line of the debug log tells why nothing was written; an error exits with 1.
         [Theory]
-        [InlineData("/TemplateFile=t.rtf /RTFFile=b.rtf /OutputFile=out.pdf", "ERROR:Could not find file ''.")]
-        [InlineData("/TemplateFile=t.rtf /RTFFile=b.rtf /OutputFile=out.pdf /OutputFormat=pdf", "RTFFile:b.rtf")]
-        [InlineData("/TemplateFile=none.rtf /RTFFile=b.rtf /OutputFile=out.pdf /OutputFormat=PDF", "ERROR:Could not find file 'none.rtf'.")]
-        public void WritesNothing(string args, string logEnd)
+        [InlineData("/TemplateFile=t.rtf /RTFFile=b.rtf /OutputFile=out.pdf", "ERROR:Could not find file ''.", 1)]
+        [InlineData("/TemplateFile=t.rtf /RTFFile=b.rtf /OutputFile=out.pdf /OutputFormat=pdf", "RTFFile:b.rtf", 0)]
+        [InlineData("/TemplateFile=none.rtf /RTFFile=b.rtf /OutputFile=out.pdf /OutputFormat=PDF", "ERROR:Could not find file 'none.rtf'.", 1)]
+        public void WritesNothing(string args, string logEnd, int exitCode)
         {
-            Run(args);
+            Run(args, exitCode);
             Assert.False(File.Exists(Path.Combine(folder, "out.pdf")));
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "DebugLog.txt");
             Assert.EndsWith(logEnd, File.ReadAllLines(log).Last());
