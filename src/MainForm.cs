@@ -31,23 +31,23 @@ namespace UseWordTemplate
         /// </summary>
         public static string GetPiece(string str)
         {
-            int a = str.Length;
-            int b = str.IndexOf("=");
+            int length = str.Length;
+            int equalsIndex = str.IndexOf("=");
 
 
-            if (a == b + 1)
+            if (length == equalsIndex + 1)
             {
                 return "";
             }
             else
             {
-                string t2 = str.Substring(b + 1);
-                string[] mystring;
-                mystring = t2.Split(',');
-                if (mystring.Length > 0)
-                    return mystring[0];
+                string value = str.Substring(equalsIndex + 1);
+                string[] pieces;
+                pieces = value.Split(',');
+                if (pieces.Length > 0)
+                    return pieces[0];
                 else
-                    return str.Substring(b + 1);
+                    return str.Substring(equalsIndex + 1);
             }
         }
 
@@ -185,14 +185,14 @@ namespace UseWordTemplate
         // Check If Folder/File Exists Or Not
         bool VerifyFileExists(string LogFileName, string FileLocation)
         {
-            string eLog = string.Format(@"{0}\{1}", FileLocation, LogFileName);
+            string logFile = string.Format(@"{0}\{1}", FileLocation, LogFileName);
             bool noErrors = true;
 
             try
             {
                 // The folder is created only when neither the file nor the folder exists. False is
                 // returned only if the creation throws.
-                if (!File.Exists(eLog) && !Directory.Exists(FileLocation))
+                if (!File.Exists(logFile) && !Directory.Exists(FileLocation))
                 {
                     Directory.CreateDirectory(FileLocation);
                 }
